@@ -31,5 +31,9 @@ public class AdsVideo : MonoBehaviour {
 
 	public void OnClickBox()
 	{
+		// Rewarded as UIDress.WatchAds rewards: 20 coins for a finished video only.
+		if (Advertisement.IsReady ("rewardedVideo")) {
+			Advertisement.Show ("rewardedVideo",new ShowOptions(){resultCallback=(result) =>{if(result==ShowResult.Finished){PlayerPrefsKey.AddGameCoins(20);GiveCoinAni.SetActive(true);CoinText.text = PlayerPrefsKey.GetGameCoins ().ToString ();}}});
+		}
 	}
 }

@@ -4,6 +4,18 @@ using System.Collections.Generic;
 using DG.Tweening;
 
 /// <summary>
+/// One outfit of a single character: the Material at MaterialPath. SaveName is the PlayerPrefs value
+/// and the "HaveBuy" key suffix.
+/// </summary>
+[System.Serializable]
+public class MouseDressMaterials
+{
+    public int Price;
+    public string SaveName;
+    public string MaterialPath;
+}
+
+/// <summary>
 /// Outfit shop for a single character whose outfit is one material loaded from Resources by path.
 /// DressSet, SelectState, BuyState and BuyPrice are indexed in parallel, so each UI list must be no
 /// longer than DressSet.

@@ -133,6 +133,7 @@ public class GirlButtonAction : MonoBehaviour
 			tipNum = 0;
 		}
 
+		ChildAni.SetTrigger(girlKiss[tipNum]);
 		PlayerPrefs.SetInt("GirlActionKissTag", ++tipNum);
 	}
 
@@ -306,6 +307,7 @@ public class GirlButtonAction : MonoBehaviour
 
 		playerFingerAnim.gameObject.SetActive(true);
 		playerFingerAnim.SetInteger("GuessFinger", _playerSelect);
+		ChildAni.SetTrigger(girlFingerGame[tags[randomTag]]);
 		yield return new WaitForSeconds(1.5f);
 		MoveOutCamera();
 

@@ -100,8 +100,8 @@ public class PlayerPrefsKey : MonoBehaviour
     //将日、小时、分、秒转换为秒
     public static int timeChangeToSecond(int day, int hour, int minute, int second)
     {
-        // A day is counted as 12 hours here, so day 2 at 00:00:00 gives 86400.
-        int newTime = second + minute * 60 + hour * 60 * 60 + day * 12 * 60 * 60;
+        // A day is counted as 24 hours, so day 1 at 12:00:00 gives 129600 and day 2 at 00:00:00 gives 172800.
+        int newTime = second + minute * 60 + hour * 60 * 60 + day * 24 * 60 * 60;
         return newTime;
     }
 
@@ -125,7 +125,7 @@ public class PlayerPrefsKey : MonoBehaviour
         int hour = DateTime.Now.Hour;
         int minute = DateTime.Now.Minute;
         int second = DateTime.Now.Second;
-        // Stored as month, a dash, then seconds, so the 3rd of May at 01:00:00 becomes "5-75600".
+        // Stored as month, a dash, then seconds, so the 3rd of May at 01:00:00 becomes "5-262800".
         // The year is not stored.
         time = month + "-" + timeChangeToSecond(day, hour, minute, second);
         PlayerPrefs.SetString("StrengthTime", time);

@@ -61,7 +61,7 @@ public class RepeatStateMachine : MonoBehaviour
         // change.
         set
         {
-            if (this.state.currentState == value)
+            if (Equals(this.state.currentState, value))
             {
                 return;
             }

@@ -31,6 +31,7 @@ public class UIGames : MonoBehaviour {
 			Singleton<MobileAdsManager>.Instance.ShowBannerAds(TextAnchor.LowerCenter);
 		}
 		Time.timeScale=1f;
+		SetDownloadState();
 	}
 	/// <summary>
 	/// Each call marks the next active entry and skips inactive ones by recursion; after the last
