@@ -12,7 +12,7 @@ namespace UnityEngine
 	public class Object
 	{
 		static int nextId;
-		internal bool destroyed;
+		internal bool destroyed, asset;
 		int id = ++nextId;
 		string objectName = "";
 
@@ -38,7 +38,12 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { if (obj) Engine.destroyQueue.Add(obj); }
 
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj ?? throw new NullReferenceException()); }
+		/// <summary>Assets, as loaded or imported, are not destroyed.</summary>
+		public static void DestroyImmediate(Object obj)
+		{
+			if (obj is null || obj.asset) throw new InvalidOperationException("Destroying assets is not permitted to avoid data loss.");
+			Engine.DestroyNow(obj);
+		}
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -54,6 +59,7 @@ namespace UnityEngine
 			{
 				Object copy = (Object)original.MemberwiseClone();
 				copy.id = ++nextId;
+				copy.asset = false;
 				return copy;
 			}
 			GameObject clone = Engine.Clone(go, null);
@@ -76,7 +82,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool active = true, asset, kept;
+		internal bool active = true, kept;
 
 		public string tag = "Untagged";
 		public int layer;

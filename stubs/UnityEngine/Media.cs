@@ -22,8 +22,8 @@ namespace UnityEngine
 			return new AudioClip { name = name, data = new float[lengthSamples], frequency = frequency };
 		}
 
-		/// <summary>The stand-in's own: a clip of that many seconds, for sounds whose samples don't matter.</summary>
-		public static AudioClip OfLength(string name, float seconds) { return new AudioClip { name = name, clipLength = seconds }; }
+		/// <summary>The stand-in's own: an imported clip of that many seconds, for sounds whose samples don't matter.</summary>
+		public static AudioClip OfLength(string name, float seconds) { return new AudioClip { name = name, clipLength = seconds, asset = true }; }
 
 		public bool GetData(float[] buffer, int offsetSamples)
 		{

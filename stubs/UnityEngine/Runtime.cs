@@ -240,6 +240,7 @@ namespace UnityEngine
 			else if (systemTypeInstance == typeof(Object)) asset = new Object();
 			else asset = (Object)Activator.CreateInstance(systemTypeInstance, true);
 			asset.name = path;
+			asset.asset = true;
 			return cache[(path, systemTypeInstance)] = asset;
 		}
 
