@@ -232,8 +232,9 @@ public class MiscTests : World
 		runner.StartCoroutine(MMFade.FadeSprite(sprite, 1f, red));
 		runner.StartCoroutine(MMFade.FadeCanvasGroup(group, 1f, 0f));
 		runner.StartCoroutine(MMFade.FadeImage(gone, 1f, red));
-		Color before = gone.color;
 		UnityEngine.Object.Destroy(gone);
+		Host.Frame();
+		Color before = gone.color;
 		Host.Run(0.5f);
 		foreach (Color c in new[] { sprite2D.color, image.color, text.color, sprite.material.color })
 		{
