@@ -15,6 +15,17 @@ public class ShopTests : World
 
 	static AudioSource Speaker() { return Add<AudioSource>("Speaker"); }
 
+	/// <summary>The select and no-coin panels, three outfits' marks and prices, the coins and the speaker of a one-character shop.</summary>
+	static void ShopScreen(MonoBehaviour shop)
+	{
+		foreach (string panel in new[] { "Panel_Select", "Panel_NoCoin" }) Set(shop, panel, Obj(panel, active: false));
+		Set(shop, "SelectState", Marks("Select", 3, null));
+		Set(shop, "BuyState", Marks("Buy", 3, null));
+		Set(shop, "BuyPrice", Enumerable.Range(0, 3).Select(i => Add<UILabel>("Price" + i)).ToList());
+		Set(shop, "CoinLabel", Add<UILabel>("Coins"));
+		Set(shop, "AudioSet", Speaker());
+	}
+
 	[Fact]
 	public void CoinsStayAboveZeroAndStrengthIsCappedAndSavedWithItsTime()
 	{
@@ -172,13 +183,7 @@ public class ShopTests : World
 			shop.DefaultMaterialName = "Skin0";
 			shop.PlayerName = "MouseSkin";
 			shop.PlayerRender = Add<SkinnedMeshRenderer>("Mouse");
-			shop.Panel_Select = Obj("Panel_Select", active: false);
-			shop.Panel_NoCoin = Obj("Panel_NoCoin", active: false);
-			shop.SelectState = Marks("Select", 3, null);
-			shop.BuyState = Marks("Buy", 3, null);
-			shop.BuyPrice = Enumerable.Range(0, 3).Select(i => Add<UILabel>("Price" + i)).ToList();
-			shop.CoinLabel = Add<UILabel>("Coins");
-			shop.AudioSet = Speaker();
+			ShopScreen(shop);
 		});
 		Host.Frame();
 		Assert.Equal(new[] { "0", "40", "60" }, shop.BuyPrice.Select(l => l.text));
@@ -237,13 +242,7 @@ public class ShopTests : World
 			girl.DressSet = new GirlDressSuit { MaterialPath = Enumerable.Range(0, 8).Select(i => "Girl/Part" + i + "_").ToArray(), showScarf = new[] { false, true, false } };
 			foreach (string part in new[] { "EarRing", "Eyes", "Hair1", "Hair2", "Pants", "Shoes", "Top", "scarfObj" })
 				typeof(DressControlGirl).GetField(part).SetValue(girl, Add<SkinnedMeshRenderer>(part));
-			girl.Panel_Select = Obj("Panel_Select", active: false);
-			girl.Panel_NoCoin = Obj("Panel_NoCoin", active: false);
-			girl.SelectState = Marks("Select", 3, null);
-			girl.BuyState = Marks("Buy", 3, null);
-			girl.BuyPrice = Enumerable.Range(0, 3).Select(i => Add<UILabel>("Price" + i)).ToList();
-			girl.CoinLabel = Add<UILabel>("Coins");
-			girl.AudioSet = Speaker();
+			ShopScreen(girl);
 		});
 		Host.Frame();
 	}
