@@ -29,7 +29,7 @@ namespace SA.Common.Pattern
 	}
 }
 
-public enum GADBannerSize { BANNER, SMART_BANNER }
+public enum GADBannerSize { SMART_BANNER }
 
 public enum GADInAppResolution { IN_APP_RESOLUTION_NONE }
 
@@ -37,7 +37,6 @@ public class GoogleMobileAdBanner
 {
 	public int id { get; internal set; }
 	public bool ShowOnLoad = true;
-	public bool IsLoaded { get; private set; }
 	public bool IsVisible { get; private set; }
 	public event Action<GoogleMobileAdBanner> OnLoadedAction;
 
@@ -47,7 +46,6 @@ public class GoogleMobileAdBanner
 
 	internal void Load()
 	{
-		IsLoaded = true;
 		if (ShowOnLoad) IsVisible = true;
 		OnLoadedAction?.Invoke(this);
 	}

@@ -18,8 +18,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 
-		public int GetInstanceID() { return id; }
-
 		public override string ToString() { return name; }
 
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
@@ -117,8 +115,6 @@ namespace UnityEngine
 			else if (was && !activeInHierarchy) Engine.Deactivate(this);
 		}
 
-		public bool CompareTag(string value) { return tag == value; }
-
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component AddComponent(Type type)
@@ -132,13 +128,9 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return GetComponents<T>().FirstOrDefault(); }
 
-		public Component GetComponent(Type type) { return (Component)GetComponents(type).FirstOrDefault(); }
-
 		public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
 
 		internal IEnumerable<object> GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)); }
-
-		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
@@ -178,9 +170,7 @@ namespace UnityEngine
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public bool CompareTag(string value) { return gameObject.tag == value; }
 	}
@@ -245,10 +235,6 @@ namespace UnityEngine
 			position += relativeTo == Space.World ? translation : rotation * translation;
 		}
 
-		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild(int index) { return children[index]; }
-
 		public Transform Find(string path)
 		{
 			Transform t = this;
@@ -294,7 +280,7 @@ namespace UnityEngine
 	public class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal Stack<IEnumerator> routine = new Stack<IEnumerator>();
+		internal IEnumerator routine;
 		internal double resumeAt;
 		internal int resumeFrame;
 	}
@@ -314,24 +300,17 @@ namespace UnityEngine
 
 		public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.owner == this && i.method == methodName); }
 
-		public bool IsInvoking() { return Engine.invokes.Any(i => i.owner == this); }
-
 		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
 
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			Coroutine c = new Coroutine { owner = this };
-			c.routine.Push(routine);
+			Coroutine c = new Coroutine { owner = this, routine = routine };
 			Engine.coroutines.Add(c);
 			Engine.Step(c);
 			return c;
 		}
-
-		public void StopAllCoroutines() { Engine.coroutines.RemoveAll(c => c.owner == this); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object
@@ -466,28 +445,16 @@ namespace UnityEngine
 			return go;
 		}
 
-		/// <summary>Runs a coroutine up to its next yield; a finished one is dropped.</summary>
+		/// <summary>Runs a coroutine up to its next yield, which waits a frame or some seconds; a finished one is dropped.</summary>
 		internal static void Step(Coroutine c)
 		{
-			while (c.routine.Count > 0)
+			if (!c.routine.MoveNext())
 			{
-				IEnumerator top = c.routine.Peek();
-				if (!top.MoveNext())
-				{
-					c.routine.Pop();
-					continue;
-				}
-				object y = top.Current;
-				if (y is IEnumerator nested)
-				{
-					c.routine.Push(nested);
-					continue;
-				}
-				c.resumeAt = y is WaitForSeconds w ? Time.timeAsDouble + w.seconds : 0;
-				c.resumeFrame = Time.frameCount + 1;
+				coroutines.Remove(c);
 				return;
 			}
-			coroutines.Remove(c);
+			c.resumeAt = c.routine.Current is WaitForSeconds w ? Time.timeAsDouble + w.seconds : 0;
+			c.resumeFrame = Time.frameCount + 1;
 		}
 
 		internal static void Frame(float unscaledDelta)

@@ -13,7 +13,6 @@ namespace UnityEngine
 
 		public int samples { get { return data.Length; } }
 		public int frequency { get; private set; } = 44100;
-		public int channels { get { return 1; } }
 		public float length { get { return data.Length > 0 ? (float)data.Length / frequency : clipLength; } }
 
 		/// <summary>A silent clip of that many samples.</summary>
@@ -41,8 +40,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool loop, mute, playOnAwake;
-		public float volume = 1f;
+		public bool loop, mute;
 		public float time;
 		bool playing;
 
@@ -158,8 +156,7 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
-		/// <summary>The stand-in's own: the tag of each state by name.</summary>
-		public Dictionary<string, string> stateTags = new Dictionary<string, string>();
+		readonly Dictionary<string, string> stateTags = new Dictionary<string, string>();
 		string current = "", next;
 
 		public void SetTrigger(string name) { parameters[name] = true; }
@@ -168,8 +165,6 @@ namespace UnityEngine
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
 		public void SetInteger(string name, int value) { parameters[name] = value; }
 		public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
-		public void SetFloat(string name, float value) { parameters[name] = value; }
-		public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return Info(current); }
 
@@ -203,15 +198,11 @@ namespace UnityEngine
 	{
 		Material[] slots = new Material[1];
 
-		public bool enabled = true;
-
 		public Material material
 		{
 			get { return slots[0] ?? (slots[0] = new Material { name = "Default-Material" }); }
 			set { slots[0] = value; }
 		}
-
-		public Material sharedMaterial { get { return slots[0]; } set { slots[0] = value; } }
 
 		/// <summary>A copy of the slots, as Unity gives.</summary>
 		public Material[] materials { get { return (Material[])slots.Clone(); } set { slots = (Material[])value.Clone(); } }

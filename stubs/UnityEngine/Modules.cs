@@ -10,7 +10,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public float progress { get; internal set; }
-		public bool isDone { get; internal set; }
 		public bool allowSceneActivation = true;
 	}
 }
@@ -44,7 +43,6 @@ namespace UnityEngine.SceneManagement
 				op.progress = Math.Min(0.9f, op.progress + 0.25f);
 				if (op.progress < 0.9f || !op.allowSceneActivation) return true;
 				op.progress = 1f;
-				op.isDone = true;
 				pending = sceneName;
 				return false;
 			});
@@ -122,8 +120,8 @@ namespace UnityEngine.AI
 	public class NavMeshAgent : Behaviour
 	{
 		public float speed = 3.5f;
-		public Vector3 destination { get; private set; }
-		public bool hasPath { get; private set; }
+		Vector3 destination;
+		bool hasPath;
 
 		public bool SetDestination(Vector3 target)
 		{

@@ -44,16 +44,11 @@ namespace UnityEngine
 		public Vector3 origin, direction;
 
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-
-		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
-		public Transform transform { get { return collider?.transform; } }
 		public Rigidbody rigidbody { get { return collider?.attachedRigidbody; } }
 	}
 
@@ -73,7 +68,7 @@ namespace UnityEngine
 				if (d >= 0 && d <= maxDistance && d < best)
 				{
 					best = d;
-					hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+					hitInfo = new RaycastHit { collider = c };
 				}
 			}
 			return hitInfo.collider != null;
@@ -83,7 +78,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 
 		public Rigidbody attachedRigidbody
 		{
@@ -127,11 +121,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Rigidbody : Component
-	{
-		public bool isKinematic;
-		public Vector3 velocity;
-	}
+	public class Rigidbody : Component { }
 
 	public class Joint : Component
 	{

@@ -79,7 +79,6 @@ namespace UnityEngine
 		public static double timeAsDouble { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float timeScale = 1f;
 
@@ -87,20 +86,19 @@ namespace UnityEngine
 		{
 			frameCount++;
 			unscaledDeltaTime = unscaled;
-			unscaledTime += unscaled;
 			deltaTime = unscaled * timeScale;
 			timeAsDouble += deltaTime;
 		}
 
 		internal static void Reset()
 		{
-			timeAsDouble = unscaledTime = deltaTime = unscaledDeltaTime = 0;
+			timeAsDouble = deltaTime = unscaledDeltaTime = 0;
 			frameCount = 0;
 			timeScale = 1f;
 		}
 	}
 
-	public enum KeyCode { None, Escape, Space, Return }
+	public enum KeyCode { Escape }
 
 	public static class Input
 	{
@@ -141,7 +139,6 @@ namespace UnityEngine
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public static class Application
@@ -171,21 +168,16 @@ namespace UnityEngine
 
 		public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
 		public static void SetInt(string key, int value) { values[key] = value; }
-		public static float GetFloat(string key, float defaultValue = 0) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
-		public static void SetFloat(string key, float value) { values[key] = value; }
 		public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static void SetString(string key, string value) { values[key] = value; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Log(message); }
 		public static void LogError(object message) { Console.Error.WriteLine(message); }
 		public static void LogError(object message, Object context) { LogError(message); }
 	}
@@ -207,7 +199,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperCenter, LowerCenter }
 
 	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
@@ -222,8 +214,6 @@ namespace UnityEngine
 	}
 
 	public class Texture : Object { }
-
-	public class Texture2D : Texture { }
 
 	public class Sprite : Object { }
 
