@@ -39,7 +39,8 @@ namespace UnityEngine
 		/// <summary>Assets, as loaded or imported, are not destroyed.</summary>
 		public static void DestroyImmediate(Object obj)
 		{
-			if (obj is null || obj.asset) throw new InvalidOperationException("Destroying assets is not permitted to avoid data loss.");
+			if (obj is null) throw new NullReferenceException();
+			if (obj.asset) throw new InvalidOperationException("Destroying assets is not permitted to avoid data loss.");
 			Engine.DestroyNow(obj);
 		}
 
@@ -48,8 +49,6 @@ namespace UnityEngine
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go) go.transform.root.gameObject.kept = true;
 		}
-
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
 		public static Object Instantiate(Object original)
 		{
