@@ -101,10 +101,7 @@ namespace UnityEngine.UI
 		public Rect screenRect;
 	}
 
-	public class Image : Graphic
-	{
-		public Sprite sprite;
-	}
+	public class Image : Graphic { }
 
 	public class Text : Graphic
 	{

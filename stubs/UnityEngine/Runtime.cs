@@ -14,7 +14,7 @@ namespace UnityEngine
 	public static class Host
 	{
 		/// <summary>Unscaled seconds of one frame.</summary>
-		public static float frameTime = 1f / 30f;
+		const float frameTime = 1f / 30f;
 
 		/// <summary>What builds each scene by name, as the scene file would hold it.</summary>
 		public static Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
@@ -28,7 +28,6 @@ namespace UnityEngine
 			Engine.Reset();
 			Scenes.Clear();
 			BuildScenes.Clear();
-			frameTime = 1f / 30f;
 			Time.Reset();
 			Input.Reset();
 			PlayerPrefs.DeleteAll();
