@@ -102,6 +102,9 @@ public static class GoogleMobileAd
 		Host.Later(() => OnInterstitialClosed?.Invoke());
 	}
 
+	/// <summary>The stand-in's own: a shown ad asks for an in-app purchase; the game records its answer.</summary>
+	public static void RequestInApp(string productId) { OnAdInAppRequest?.Invoke(productId); }
+
 	public static void RecordInAppResolution(GADInAppResolution resolution) { inAppResolution = resolution; }
 
 	internal static void Reset()

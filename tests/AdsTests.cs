@@ -41,6 +41,15 @@ public class AdsTests : World
 	}
 
 	[Fact]
+	public void AnInAppRequestFromAShownAdIsAnsweredWithNoResolution()
+	{
+		Open("GameScene", () => { });
+		Assert.NotNull(Singleton<MobileAdsManager>.Instance);
+		GoogleMobileAd.RequestInApp("coins");
+		Assert.Equal(GADInAppResolution.IN_APP_RESOLUTION_NONE, GoogleMobileAd.inAppResolution);
+	}
+
+	[Fact]
 	public void ShowInterstitialAdsLoadsTheNextSceneAfterTheInterstitialOrTheVideoOrAtOnce()
 	{
 		Open("GameScene", () => { });

@@ -216,6 +216,19 @@ public class MiscTests : World
 	}
 
 	[Fact]
+	public void FadingASpriteLeavesAnotherSpriteThatSharesItsMaterialAsItWas()
+	{
+		Material shared = Resources.Load<Material>("Sprites/Shared");
+		SpriteRenderer faded = Add<SpriteRenderer>("Faded"), other = Add<SpriteRenderer>("Other");
+		faded.material = other.material = shared;
+		Add<DelayHide>("Runner").StartCoroutine(MMFade.FadeSprite(faded, 0.1f, new Color(1, 0, 0, 0)));
+		Host.Run(0.2f);
+		Assert.Equal(0, faded.material.color.a);
+		Assert.Equal(Color.white, other.material.color);
+		Assert.Equal(Color.white, shared.color);
+	}
+
+	[Fact]
 	public void EachFadeReachesItsTargetEasingAlphaOnlyAndStopsIfItsTargetIsGone()
 	{
 		Color red = new Color(1, 0, 0, 0);

@@ -192,7 +192,7 @@ public class ShopTests : World
 		Assert.True(shop.Panel_NoCoin.activeSelf);
 		shop.ClickButton("1");
 		Assert.Equal(10, PlayerPrefsKey.GetGameCoins());
-		Assert.Same(Resources.Load<Material>("Skins/Skin1"), shop.PlayerRender.material);
+		Assert.Equal("Skins/Skin1", shop.PlayerRender.material.name);
 		Assert.Equal(("Skin1", "Skins/Skin1", 1), (PlayerPrefs.GetString("MouseSkin"), PlayerPrefs.GetString("MouseSkinPath"), PlayerPrefs.GetInt("MouseSkinType")));
 		Assert.Equal(new[] { false, true, false }, shop.SelectState.Select(s => s.activeSelf));
 		Assert.Equal(new[] { false, false, true }, shop.BuyState.Select(s => s.activeSelf));
@@ -276,8 +276,7 @@ public class ShopTests : World
 		Assert.Equal("", girl.BuyPrice[0].text);
 	}
 
-	[Fact]
-	public void TheCoinScreenFollowsCoinsWhileEnabledAndRewardsFinishedVideos()
+	static UIDress CoinScreen()
 	{
 		UIDress dress = null;
 		Open("DressScene", () =>
@@ -288,6 +287,13 @@ public class ShopTests : World
 			dress.AudioSet = Speaker();
 		});
 		Host.Frame();
+		return dress;
+	}
+
+	[Fact]
+	public void TheCoinScreenFollowsCoinsWhileEnabledAndRewardsFinishedVideos()
+	{
+		UIDress dress = CoinScreen();
 		Assert.Equal("50", dress.CoinLabel.text);
 		PlayerPrefsKey.AddGameCoins(5);
 		Assert.Equal("55", dress.CoinLabel.text);
@@ -302,6 +308,21 @@ public class ShopTests : World
 		dress.enabled = false;
 		PlayerPrefsKey.AddGameCoins(5);
 		Assert.Equal("75", dress.CoinLabel.text);
+	}
+
+	[Fact]
+	public void TheCoinScreenHiddenByItsObjectStopsFollowingCoinsAndFollowsOnceWhenShownAgain()
+	{
+		UIDress dress = CoinScreen();
+		dress.gameObject.SetActive(false);
+		PlayerPrefsKey.AddGameCoins(8);
+		Assert.Equal("50", dress.CoinLabel.text);
+		dress.gameObject.SetActive(true);
+		PlayerPrefsKey.AddGameCoins(9);
+		Assert.Equal("67", dress.CoinLabel.text);
+		dress.gameObject.SetActive(false);
+		PlayerPrefsKey.AddGameCoins(1);
+		Assert.Equal("67", dress.CoinLabel.text);
 	}
 
 	[Fact]

@@ -109,9 +109,10 @@ namespace UnityEngine
 		{
 			if (active == value) return;
 			bool was = activeInHierarchy;
+			List<Transform> shown = transform.Walk().Where(t => t.gameObject.activeInHierarchy).ToList();
 			active = value;
 			if (!was && activeInHierarchy) Engine.Activate(this);
-			else if (was && !activeInHierarchy) Engine.Deactivate(this);
+			else if (was && !activeInHierarchy) Engine.Deactivate(shown);
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -386,11 +387,11 @@ namespace UnityEngine
 					foreach (Component c in Live(t.gameObject)) Wake(c);
 		}
 
-		internal static void Deactivate(GameObject go)
+		/// <summary>Disables the components of the objects that were active in the hierarchy before the call.</summary>
+		internal static void Deactivate(List<Transform> shown)
 		{
-			foreach (Transform t in go.transform.Walk().ToList())
+			foreach (Transform t in shown)
 			{
-				if (!t.gameObject.active) continue;
 				foreach (Component c in Live(t.gameObject))
 				{
 					coroutines.RemoveAll(r => r.owner == c);

@@ -197,15 +197,22 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material[] slots = new Material[1];
+		bool ownMaterial;
 
+		/// <summary>This renderer's own copy of its first material, made the first time it is read, as Unity gives.</summary>
 		public Material material
 		{
-			get { return slots[0] ?? (slots[0] = new Material { name = "Default-Material" }); }
-			set { slots[0] = value; }
+			get
+			{
+				if (!ownMaterial) slots[0] = slots[0] == null ? new Material { name = "Default-Material" } : (Material)Object.Instantiate(slots[0]);
+				ownMaterial = true;
+				return slots[0];
+			}
+			set { slots[0] = value; ownMaterial = false; }
 		}
 
 		/// <summary>A copy of the slots, as Unity gives.</summary>
-		public Material[] materials { get { return (Material[])slots.Clone(); } set { slots = (Material[])value.Clone(); } }
+		public Material[] materials { get { return (Material[])slots.Clone(); } set { slots = (Material[])value.Clone(); ownMaterial = false; } }
 	}
 
 	public class MeshRenderer : Renderer { }
