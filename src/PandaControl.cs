@@ -188,9 +188,9 @@ public class PandaControl : MonoBehaviour
 
     void ActionDance1()
     {
-        PlayerControl.PlayAudio(Music1Clip, false, false);
         ResetStand();
         PlayerControl.StartOtherAction(20);
+        PlayerControl.PlayAudio(Music1Clip, false, false);
         PlayerAni.SetTrigger("OtherAction1");
         // The first run of Dance 1 reveals Dance 2 at once through InitData(false).
         if (PlayerPrefs.GetInt("ShowDance2", 0) == 0)
@@ -236,9 +236,9 @@ public class PandaControl : MonoBehaviour
 
     void ActionDance2()
     {
-        PlayerControl.PlayAudio(Music2Clip, false, false);
         ResetStand();
         PlayerControl.StartOtherAction(20);
+        PlayerControl.PlayAudio(Music2Clip, false, false);
         PlayerControl.playerAni.SetTrigger("OtherAction2");
         // GetInt with no default returns 0 for a missing key, so the first run of Dance 2 reveals
         // and highlights Fight.
@@ -256,9 +256,9 @@ public class PandaControl : MonoBehaviour
         {
             return;
         }
-        PlayerControl.PlayAudio(FightClip, false, false);
         ResetStand();
         PlayerControl.StartOtherAction(20);
+        PlayerControl.PlayAudio(FightClip, false, false);
         PlayerControl.playerAni.SetTrigger("OtherAction3");
     }
 

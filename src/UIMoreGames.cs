@@ -66,6 +66,7 @@ public class UIMoreGames : MonoBehaviour {
 	public void CloseMore()
 	{
 		this.gameObject.SetActive(false);
+		PlayerPrefsKey.MoreCloseTime=Time.time;
 		PlayerPrefsKey.IsShowNativeMore=false;
 		Singleton<MobileAdsManager>.Instance.ShowBannerAds(TextAnchor.LowerCenter);
 	}

@@ -162,6 +162,7 @@ public class UIOutDoor : MonoBehaviour
     public void CloseMoreApp()
     {
         MoreAppPanel.SetActive(false);
+        PlayerPrefsKey.MoreCloseTime = Time.time;
         if (MoreAppsHandler.Instance != null)
         {
             MoreAppsHandler.Instance.ShowButton();

@@ -129,6 +129,7 @@ public class MenuTests : World
 		more.ClickDownLoad();
 		Assert.Equal(new[] { "market://details?id=com.forestfruit.crush" }, Application.openedUrls);
 		more.CloseMore();
+		Assert.Equal(Time.time, PlayerPrefsKey.MoreCloseTime);
 		Assert.False(more.gameObject.activeSelf);
 		Assert.True(GoogleMobileAd.banners.Single().IsVisible);
 

@@ -216,6 +216,18 @@ public class MiscTests : World
 	}
 
 	[Fact]
+	public void APauseBegunAtTimeScaleZeroResumesToOne()
+	{
+		Time.timeScale = 0;
+		SFGPause pause = null;
+		Open("Level", () => pause = Add<SFGPause>("Pause"));
+		Host.Frame();
+		pause.Pause();
+		pause.Resume();
+		Assert.Equal(1, Time.timeScale);
+	}
+
+	[Fact]
 	public void FadingASpriteLeavesAnotherSpriteThatSharesItsMaterialAsItWas()
 	{
 		Material shared = Resources.Load<Material>("Sprites/Shared");

@@ -65,6 +65,20 @@ public class PandaTests : World
 
 	GameObject Button(int i) { return buttons.Find("ButtonAction" + i).gameObject; }
 
+	[Fact]
+	public void EachDancePressedWhileThePetIsIdlePlaysItsMusic()
+	{
+		Scene();
+		foreach ((System.Action dance, AudioClip music) in new (System.Action, AudioClip)[] { (panda.Dance1, panda.Music1Clip), (panda.Dance2, panda.Music2Clip), (panda.Fight, panda.FightClip) })
+		{
+			pet.repeatSet.currentState = RepeatStateMachine.AnimalsStates.Idle;
+			dance();
+			Host.Run(0.1f);
+			Assert.True(pet.AudioSet.isPlaying);
+			Assert.Same(music, pet.AudioSet.clip);
+		}
+	}
+
 	GameObject Badge(int i) { return buttons.Find("ButtonAction" + i + "/Sprite").gameObject; }
 
 	[Fact]

@@ -201,6 +201,20 @@ public class PetTests : World
 	}
 
 	[Fact]
+	public void NoActionWithinHalfASecondOfClosingTheMoreAppsPanel()
+	{
+		Scene(more: () => outDoor.MoreAppPanel = Obj("MoreAppPanel"));
+		Idle();
+		outDoor.CloseMoreApp();
+		Host.Run(0.4f);
+		outDoor.ClickPlayerAni("4");
+		Assert.Equal(0, ani.GetInteger("ActionType"));
+		Host.Run(0.2f);
+		outDoor.ClickPlayerAni("4");
+		Assert.Equal(4, ani.GetInteger("ActionType"));
+	}
+
+	[Fact]
 	public void EveryThresholdActionsAnAdComesFirstAndTheThresholdGrows()
 	{
 		Scene();

@@ -23,8 +23,7 @@ namespace SkyFlightGame
 		
 		public void Pause() {
 			//Because we don't save the timeScale when we come from the coin screen (timeScale = 0) if we just had restarted the level
-			if(prevTimeScale != 0.0f) {
-				// Once this has stored 0, later pauses keep 0, and Resume leaves time stopped.
+			if(Time.timeScale != 0.0f) {
 				prevTimeScale = Time.timeScale;
 			}
 			
