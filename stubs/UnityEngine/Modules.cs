@@ -19,7 +19,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public int buildIndex { get { return Host.BuildScenes.IndexOf(name); } }
 	}
 
 	/// <summary>A load destroys every object but those kept with DontDestroyOnLoad, then builds the scene.</summary>
