@@ -119,7 +119,8 @@ public class DragPlayer : MonoBehaviour
 			else
 			{
 				// On release, solver iterations drop back from 20, the joint lets go and the
-				// puppet may stand; GetUp runs one second later.
+				// puppet may stand; GetUp runs one second later unless a limb is grabbed
+				// again first.
 				this.MJoin.puppetMaster.solverIterationCount = 2;
 				this.joint.connectedBody = null;
 				this.otherPuppet.canGetUp = true;
@@ -216,6 +217,7 @@ public class DragPlayer : MonoBehaviour
 						// Mapping weight and solver iterations are raised for a stiffer ragdoll
 						// while it is held.
 						this.MJoin.puppetMaster.solverIterationCount = 20;
+						base.CancelInvoke("GetUp");
 						this.grabbed = true;
 						this.screenSpace = Camera.main.WorldToScreenPoint(this.MoveTarget.position);
 						// Offset keeps the grab point fixed relative to the pointer, so the limb

@@ -109,6 +109,11 @@ public class PlayerAniController : MonoBehaviour
 		EnterScreen();
 	}
 
+	void OnEnable()
+	{
+		playerAni.enabled = true;
+	}
+
 	void OnDisable()
 	{
 		playerAni.enabled = false;

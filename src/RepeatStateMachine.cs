@@ -371,6 +371,13 @@ public class RepeatStateMachine : MonoBehaviour
     private void Speak_StateUpdate()
     {
         AudioSouceSet.GetOutputData(m_dataForCalAvgVol, 0);
+        // The peak of what is playing drags down at 1 per second, as CalAvgVol does for the mic.
+        float sum = 0;
+        foreach (float sample in m_dataForCalAvgVol)
+        {
+            sum = Mathf.Max(sum, Mathf.Abs(sample));
+        }
+        _AvgVol_Dragged = _AvgVol_Dragged > sum ? Mathf.Max(_AvgVol_Dragged - Time.deltaTime, 0) : sum;
         _Had_Ply_Secs = AudioSouceSet.time;
         //动态获取当前说话的振幅值 实时系数
         _TalkValNormal = Mathf.Clamp01((_AvgVol_Dragged - _TalkMinBound) / (_TalkMaxBound - _TalkMinBound));

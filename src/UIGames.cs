@@ -119,8 +119,9 @@ public class UIGames : MonoBehaviour {
 			return;
 		
 		int index=int.Parse(indexSet);
-		// Subscribes per tap and the handler unsubscribes itself, so each check result is handled
-		// once.
+		// Subscribes once however often it is tapped, and the handler unsubscribes itself, so the
+		// first check result is handled once.
+		AndroidNativeUtility.OnPackageCheckResult -= OnPackageCheckResult;
 		AndroidNativeUtility.OnPackageCheckResult += OnPackageCheckResult;
 		AndroidNativeUtility.Instance.CheckIsPackageInstalled(GamesList[index]);
 	}

@@ -13,6 +13,7 @@ public class UIMoreGames : MonoBehaviour {
 	
 	private int CurrentIndex=0;
 	private int CurrentIndex2=0;
+	private int FirstIndex=0;
 	
 	private string[] GameLink={"com.friends.catbubble","com.forestfruit.crush","talking.myasia.girl"};
 	
@@ -23,7 +24,7 @@ public class UIMoreGames : MonoBehaviour {
 			PlayerPrefsKey.IsFirstLoad=false;
 			// The saved index rotates through GameLink across launches so each start promotes the
 			// next app.
-			CurrentIndex=PlayerPrefs.GetInt ("MoreGameLink",0);
+			CurrentIndex=FirstIndex=PlayerPrefs.GetInt ("MoreGameLink",0);
 			AndroidNativeUtility.OnPackageCheckResult += OnPackageCheckResult;
 			AndroidNativeUtility.Instance.CheckIsPackageInstalled(GameLink[CurrentIndex]);
 		}
@@ -56,6 +57,11 @@ public class UIMoreGames : MonoBehaviour {
 			CurrentIndex=0;
 		}
 		PlayerPrefs.SetInt("MoreGameLink",CurrentIndex);
+		// An installed app hands the promotion on to the next one, until each app was checked once.
+		if(res.IsSucceeded && CurrentIndex!=FirstIndex)
+		{
+			ResetShow();
+		}
 	}
 	
 	public void ClickDownLoad()

@@ -212,8 +212,8 @@ public class UIOutDoor : MonoBehaviour
         if (Singleton<MobileAdsManager>.Instance)
         {
             Singleton<MobileAdsManager>.Instance.HideBannerAds();
+            Singleton<MobileAdsManager>.Instance.ShowInterstitialAds("Games");
         }
-        Singleton<MobileAdsManager>.Instance.ShowInterstitialAds("Games");
     }
 
     public void ShowExitPanel()

@@ -137,10 +137,11 @@ public class MenuTests : World
 		AndroidNativeUtility.installed.Add("talking.myasia.girl");
 		MoreGames();
 		Assert.False(more.MorePanel[2].activeSelf);
-		Assert.Equal(0, PlayerPrefs.GetInt("MoreGameLink"));
+		Assert.True(more.MorePanel[0].activeSelf);
+		Assert.Equal(1, PlayerPrefs.GetInt("MoreGameLink"));
 
 		MoreGames();
-		Assert.Equal(0, PlayerPrefs.GetInt("MoreGameLink"));
+		Assert.Equal(1, PlayerPrefs.GetInt("MoreGameLink"));
 		PlayerPrefsKey.IsFirstLoad = true;
 		PlayerPrefsKey.IsShowAdsBefore = true;
 		MoreGames();

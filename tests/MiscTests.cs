@@ -151,6 +151,17 @@ public class MiscTests : World
 		Assert.Equal("SERIALIZED", flurry.sessionKey);
 	}
 
+	class Manager : Singleton<Manager> { }
+
+	[Fact]
+	public void DestroyingADuplicateManagerLeavesTheLiveOne()
+	{
+		Manager live = Singleton<Manager>.Instance;
+		UnityEngine.Object.DestroyImmediate(Add<Manager>("Duplicate"));
+		Host.Frame();
+		Assert.Same(live, Singleton<Manager>.Instance);
+	}
+
 	[Fact]
 	public void LoadingFollowsTheProgressAndEndsFull()
 	{
@@ -211,6 +222,7 @@ public class MiscTests : World
 		Open("Level", () => pause = Add<SFGPause>("Pause"));
 		Host.Frame();
 		Assert.Equal(0, Time.timeScale);
+		pause.Pause();
 		pause.Resume();
 		Assert.Equal(0.5f, Time.timeScale);
 	}

@@ -206,5 +206,11 @@ public class PandaTests : World
 		Host.Run(0.5f);
 		Grab("Bip001 R Foot");
 		Assert.Same(GameObject.Find("Bip001 R Foot").GetComponent<Rigidbody>(), joint.connectedBody);
+		Host.Release();
+		Host.Run(0.5f);
+		Grab("Bip001 R Foot");
+		Host.Run(1f);
+		Assert.True(pet.isMove);
+		Assert.Equal(1f, puppet.mappingWeight);
 	}
 }

@@ -62,6 +62,9 @@ public class PetTests : World
 		Assert.Equal(-1, moves[0]);
 		Assert.Same(pet.TouchActions[6], voice.clip);
 		Assert.True(voice.isPlaying);
+		pet.gameObject.SetActive(false);
+		pet.gameObject.SetActive(true);
+		Assert.True(ani.enabled);
 
 		Scene(scene: PlayerAniController.SceneType.KitchenRoom);
 		Host.Run(0.5f);

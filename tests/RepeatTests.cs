@@ -82,6 +82,7 @@ public class RepeatTests : World
 		Host.Run(0.7f);
 		pet.AudioSet.GetOutputData(output, 0);
 		Assert.Contains(output, s => s >= 0.2f);
+		Assert.InRange(repeat._TalkValNormal, 0.5f, 1f);
 
 		Host.Run(1.5f);
 		Assert.Equal(State.Idle, repeat.currentState);

@@ -17,7 +17,7 @@ namespace Analytics
 		{
 			get
 			{
-				// Once any instance of T has been destroyed this stays true, so Instance returns
+				// Once the instance of T has been destroyed this stays true, so Instance returns
 				// null for the rest of the run rather than recreating the object.
 				if (MonoSingleton<T>.s_IsDestroyed)
 				{
@@ -39,12 +39,16 @@ namespace Analytics
 
 		protected virtual void OnDestroy()
 		{
+			// A duplicate leaves the live instance and its lookup as they are.
+			if (MonoSingleton<T>.s_Instance && MonoSingleton<T>.s_Instance != this)
+			{
+				return;
+			}
 			if (MonoSingleton<T>.s_Instance)
 			{
 				UnityEngine.Object.Destroy(MonoSingleton<T>.s_Instance);
 			}
 			MonoSingleton<T>.s_Instance = ((T)((object)null));
-			// Set even when a duplicate is destroyed, which also blocks later lookups.
 			MonoSingleton<T>.s_IsDestroyed = true;
 		}
 	}

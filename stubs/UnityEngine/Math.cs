@@ -141,6 +141,7 @@ namespace UnityEngine
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01(float value) { return Clamp(value, 0, 1); }
+		public static float Max(float a, float b) { return a > b ? a : b; }
 
 		public static float SmoothStep(float from, float to, float t)
 		{
