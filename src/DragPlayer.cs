@@ -198,7 +198,7 @@ public class DragPlayer : MonoBehaviour
 						// The target is placed on the limb before the joint connects so the limb
 						// is not pulled sideways.
 						this.MoveTarget.position = this.RayObj.transform.position;
-						MuscleCollisionBroadcaster component = this.RayObj.gameObject.GetComponent<MuscleCollisionBroadcaster>();
+						MuscleCollisionBroadcaster component = this.RayObj.GetComponent<MuscleCollisionBroadcaster>();
 						foreach (BehaviourBase current in component.puppetMaster.behaviours)
 						{
 							if (current is BehaviourPuppet)
@@ -212,7 +212,7 @@ public class DragPlayer : MonoBehaviour
 						}
 						this.joint.connectedBody = raycastHit.rigidbody;
 						this.joint.anchor = Vector3.zero;
-						this.MJoin = this.RayObj.gameObject.GetComponent<JointBreakBroadcaster>();
+						this.MJoin = this.RayObj.GetComponent<JointBreakBroadcaster>();
 						this.MJoin.puppetMaster.mappingWeight = 1f;
 						// Mapping weight and solver iterations are raised for a stiffer ragdoll
 						// while it is held.

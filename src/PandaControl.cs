@@ -32,10 +32,10 @@ public class PandaControl : MonoBehaviour
     {
         // These hierarchy paths are fixed, so renaming the UI objects makes Find return null and
         // Start throw.
-        ButtonDance1 = GameObject.Find("UIReplace/UI Root/Panel_Main/ButtonAction6").gameObject;
-        ButtonDance2 = GameObject.Find("UIReplace/UI Root/Panel_Main/ButtonAction7").gameObject;
-        ButtonFight = GameObject.Find("UIReplace/UI Root/Panel_Main/ButtonAction8").gameObject;
-        FightButtonAni = ButtonFight.transform.Find("ButtonFight").GetComponent<Animator>() as Animator;
+        ButtonDance1 = GameObject.Find("UIReplace/UI Root/Panel_Main/ButtonAction6");
+        ButtonDance2 = GameObject.Find("UIReplace/UI Root/Panel_Main/ButtonAction7");
+        ButtonFight = GameObject.Find("UIReplace/UI Root/Panel_Main/ButtonAction8");
+        FightButtonAni = ButtonFight.transform.Find("ButtonFight").GetComponent<Animator>();
         BGCircle = ButtonFight.transform.Find("BGCircle").gameObject;
 
         AdsDance1 = ButtonDance1.transform.Find("Sprite").gameObject;
@@ -56,11 +56,11 @@ public class PandaControl : MonoBehaviour
         if (PlayerPrefs.GetInt("GuideDrag", 0) == 0)
         {
             Transform rootTran = GameObject.Find("UIReplace/UI Root").transform;
-            UICamera = rootTran.Find("Camera").GetComponent<Camera>() as Camera;
+            UICamera = rootTran.Find("Camera").GetComponent<Camera>();
             MainPanel = rootTran.Find("Panel_Main").gameObject;
             TouchGuide = rootTran.Find("Panel_Guide/Hand").gameObject;
-            TipBoder = rootTran.transform.Find("Panel_Guide/GuideTipsBoder").gameObject;
-            TipLabel = TipBoder.transform.Find("Label").GetComponent<UILabel>() as UILabel;
+            TipBoder = rootTran.Find("Panel_Guide/GuideTipsBoder").gameObject;
+            TipLabel = TipBoder.transform.Find("Label").GetComponent<UILabel>();
 
             MainPanel.SetActive(false);
             PlayerAni.SetBool("Drag", true);

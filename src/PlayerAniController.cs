@@ -88,7 +88,7 @@ public class PlayerAniController : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		playerAni = gameObject.GetComponent<Animator>();
 		repeatSet = gameObject.GetComponent<RepeatStateMachine>();
 		repeatSet.currentState = RepeatStateMachine.AnimalsStates.PlayAction;
@@ -102,8 +102,8 @@ public class PlayerAniController : MonoBehaviour
 	{
 		// Thresholds scale inversely with screen width; on a 480 px wide screen MoveDistance is 80
 		// and TouchDistance is 40.
-		MoveDistance = 38400.0f/(float)Screen.width; //10的时候需要移动的距离
-		TouchDistance = 19200.0f/(float)Screen.width;
+		MoveDistance = 38400.0f/Screen.width; //10的时候需要移动的距离
+		TouchDistance = 19200.0f/Screen.width;
 
 		playerAni.enabled = true;
 		EnterScreen();

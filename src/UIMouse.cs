@@ -17,7 +17,7 @@ public class UIMouse : MonoBehaviour
         PlayerType = PlayerPrefs.GetInt("MouseType", 0);
         if (BGSp == null)
         {
-            BGSp = GameObject.FindGameObjectWithTag("BG").GetComponent<SpriteRenderer>() as SpriteRenderer;
+            BGSp = GameObject.FindGameObjectWithTag("BG").GetComponent<SpriteRenderer>();
         }
         // The sprite path is built from the type, e.g. type 2 loads "BG/bg2".
         BGSp.sprite = Resources.Load("BG/bg" + PlayerType.ToString(), typeof(Sprite)) as Sprite;

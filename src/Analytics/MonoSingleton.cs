@@ -21,7 +21,7 @@ namespace Analytics
 				// null for the rest of the run rather than recreating the object.
 				if (MonoSingleton<T>.s_IsDestroyed)
 				{
-					return (T)((object)null);
+					return null;
 				}
 				if (MonoSingleton<T>.s_Instance == null)
 				{
@@ -48,7 +48,7 @@ namespace Analytics
 			{
 				UnityEngine.Object.Destroy(MonoSingleton<T>.s_Instance);
 			}
-			MonoSingleton<T>.s_Instance = ((T)((object)null));
+			MonoSingleton<T>.s_Instance = null;
 			MonoSingleton<T>.s_IsDestroyed = true;
 		}
 	}
