@@ -157,7 +157,6 @@ public abstract class FurnitureData : ScriptableObject
 	/// </summary>
 	private string SaveName()
 	{
-		string empty = string.Empty;
-		return empty;
+		return string.Empty;
 	}
 }

@@ -91,9 +91,7 @@ public class PlayerPrefsKey : MonoBehaviour
     /// </summary>
     public static int GetStrength()
     {
-        int currentValue = GetStrengthValue();
-
-        return currentValue;
+        return GetStrengthValue();
 
     }
 
@@ -110,8 +108,7 @@ public class PlayerPrefsKey : MonoBehaviour
     /// </summary>
     public static string getStrengthTime()
     {
-        string time = PlayerPrefs.GetString("StrengthTime", "0");
-        return time;
+        return PlayerPrefs.GetString("StrengthTime", "0");
     }
 
     /// <summary>
@@ -119,7 +116,6 @@ public class PlayerPrefsKey : MonoBehaviour
     /// </summary>
     public static void SetStrengthTime()
     {
-        string time = string.Empty;
         int month = DateTime.Now.Month;
         int day = DateTime.Now.Day;
         int hour = DateTime.Now.Hour;
@@ -127,7 +123,7 @@ public class PlayerPrefsKey : MonoBehaviour
         int second = DateTime.Now.Second;
         // Stored as month, a dash, then seconds, so the 3rd of May at 01:00:00 becomes "5-262800".
         // The year is not stored.
-        time = month + "-" + timeChangeToSecond(day, hour, minute, second);
+        string time = month + "-" + timeChangeToSecond(day, hour, minute, second);
         PlayerPrefs.SetString("StrengthTime", time);
     }
 

@@ -98,8 +98,7 @@ public class ReplacFurnitureReaction : Reaction
 						// Objects without a SkinnedMeshRenderer get the whole material replaced,
 						// and a second parent is given the same material.
 						MeshRenderer component3 = this.replacefurnitureparent[0].GetComponent<MeshRenderer>();
-						Material material = component3.material;
-						material = (Resources.Load(furnitureMetialData.furniture_material, typeof(Material)) as Material);
+						Material material = (Resources.Load(furnitureMetialData.furniture_material, typeof(Material)) as Material);
 						component3.material = material;
 						if (this.replacefurnitureparent.Length > 1)
 						{
@@ -133,9 +132,8 @@ public class ReplacFurnitureReaction : Reaction
 				}
 				num++;
 			}
-			GameObject gameObject = null;
 			// Instantiate throws if the Resources path does not load a GameObject.
-			gameObject = (UnityEngine.Object.Instantiate(Resources.Load(furnitureGameObjectData.furniture_gameobj, typeof(GameObject))) as GameObject);
+			GameObject gameObject = (UnityEngine.Object.Instantiate(Resources.Load(furnitureGameObjectData.furniture_gameobj, typeof(GameObject))) as GameObject);
 			gameObject.SetActive(true);
 			// The new object is reset to the parent's origin, unit scale and no rotation, so the
 			// prefab's own offset is discarded.
@@ -183,18 +181,16 @@ public class ReplacFurnitureReaction : Reaction
 	/// </summary>
 	public string GetFurntureTypeName()
 	{
-		string empty = string.Empty;
-		FurnitureType furnitureType = this.currentFurnitureType;
-		if (furnitureType == FurnitureType.Skin)
+		string typeName = string.Empty;
+		if (this.currentFurnitureType == FurnitureType.Skin)
 		{
-			empty = "Dress_Skin";
+			typeName = "Dress_Skin";
 		}
-		return empty;
+		return typeName;
 	}
 
 	public string GetFurntureSceneName()
 	{
-		string empty = string.Empty;
-		return empty;
+		return string.Empty;
 	}
 }
