@@ -33,7 +33,7 @@ public class DragPlayer : MonoBehaviour
 
 	private Vector3 offset;
 
-	private JointBreakBroadcaster MJoin;
+	private JointBreakBroadcaster jointBroadcaster;
 
 	private BehaviourPuppet otherPuppet;
 
@@ -121,7 +121,7 @@ public class DragPlayer : MonoBehaviour
 				// On release, solver iterations drop back from 20, the joint lets go and the
 				// puppet may stand; GetUp runs one second later unless a limb is grabbed
 				// again first.
-				this.MJoin.puppetMaster.solverIterationCount = 2;
+				this.jointBroadcaster.puppetMaster.solverIterationCount = 2;
 				this.joint.connectedBody = null;
 				this.otherPuppet.canGetUp = true;
 				this.grabbed = false;
@@ -148,10 +148,10 @@ public class DragPlayer : MonoBehaviour
 				{
 					return;
 				}
-				float num = Vector2.Distance(Input.mousePosition, this.TouchBegin);
+				float distance = Vector2.Distance(Input.mousePosition, this.TouchBegin);
 				// Movement threshold is about 1% of screen width, so 20 pixels at a width of 1920.
-				float num2 = 0.010416667f * Screen.width;
-				if (num > num2)
+				float threshold = 0.010416667f * Screen.width;
+				if (distance > threshold)
 				{
 					Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 					RaycastHit raycastHit;
@@ -160,24 +160,24 @@ public class DragPlayer : MonoBehaviour
 					if (Physics.Raycast(ray, out raycastHit, 100f, 1 << LayerMask.NameToLayer("Puppet")))
 					{
 						this.RayObj = raycastHit.collider.gameObject;
-						int num3 = -1;
+						int limbIndex = -1;
 						if (this.RayObj.name == "Bip001 L Hand")
 						{
-							num3 = 0;
+							limbIndex = 0;
 						}
 						else if (this.RayObj.name == "Bip001 R Hand")
 						{
-							num3 = 1;
+							limbIndex = 1;
 						}
 						else if (this.RayObj.name == "Bip001 L Foot")
 						{
-							num3 = 2;
+							limbIndex = 2;
 						}
 						else if (this.RayObj.name == "Bip001 R Foot")
 						{
-							num3 = 3;
+							limbIndex = 3;
 						}
-						if (num3 == -1)
+						if (limbIndex == -1)
 						{
 							return;
 						}
@@ -186,7 +186,7 @@ public class DragPlayer : MonoBehaviour
 						// right feet.
 						if (this.guideControl.IsGuide)
 						{
-							if (num3 == this.guideControl.GuideStep)
+							if (limbIndex == this.guideControl.GuideStep)
 							{
 								this.guideControl.StartDrag();
 							}
@@ -198,12 +198,12 @@ public class DragPlayer : MonoBehaviour
 						// The target is placed on the limb before the joint connects so the limb
 						// is not pulled sideways.
 						this.MoveTarget.position = this.RayObj.transform.position;
-						MuscleCollisionBroadcaster component = this.RayObj.GetComponent<MuscleCollisionBroadcaster>();
-						foreach (BehaviourBase current in component.puppetMaster.behaviours)
+						MuscleCollisionBroadcaster broadcaster = this.RayObj.GetComponent<MuscleCollisionBroadcaster>();
+						foreach (BehaviourBase behaviour in broadcaster.puppetMaster.behaviours)
 						{
-							if (current is BehaviourPuppet)
+							if (behaviour is BehaviourPuppet)
 							{
-								this.otherPuppet = (BehaviourPuppet)current;
+								this.otherPuppet = (BehaviourPuppet)behaviour;
 								// The puppet is unpinned and kept from standing so it hangs from
 								// the joint while dragged.
 								this.otherPuppet.SetState(BehaviourPuppet.State.Unpinned);
@@ -212,11 +212,11 @@ public class DragPlayer : MonoBehaviour
 						}
 						this.joint.connectedBody = raycastHit.rigidbody;
 						this.joint.anchor = Vector3.zero;
-						this.MJoin = this.RayObj.GetComponent<JointBreakBroadcaster>();
-						this.MJoin.puppetMaster.mappingWeight = 1f;
+						this.jointBroadcaster = this.RayObj.GetComponent<JointBreakBroadcaster>();
+						this.jointBroadcaster.puppetMaster.mappingWeight = 1f;
 						// Mapping weight and solver iterations are raised for a stiffer ragdoll
 						// while it is held.
-						this.MJoin.puppetMaster.solverIterationCount = 20;
+						this.jointBroadcaster.puppetMaster.solverIterationCount = 20;
 						base.CancelInvoke("GetUp");
 						this.grabbed = true;
 						this.screenSpace = Camera.main.WorldToScreenPoint(this.MoveTarget.position);
@@ -243,24 +243,24 @@ public class DragPlayer : MonoBehaviour
 		if (Physics.Raycast(ray, out raycastHit, 100f, 1 << LayerMask.NameToLayer("Puppet")))
 		{
 			this.RayObj = raycastHit.collider.gameObject;
-			int num = -1;
+			int limbIndex = -1;
 			if (this.RayObj.name == "Bip001 L Hand")
 			{
-				num = 0;
+				limbIndex = 0;
 			}
 			else if (this.RayObj.name == "Bip001 R Hand")
 			{
-				num = 1;
+				limbIndex = 1;
 			}
 			else if (this.RayObj.name == "Bip001 L Foot")
 			{
-				num = 2;
+				limbIndex = 2;
 			}
 			else if (this.RayObj.name == "Bip001 R Foot")
 			{
-				num = 3;
+				limbIndex = 3;
 			}
-			if (num == -1)
+			if (limbIndex == -1)
 			{
 				return false;
 			}
@@ -272,7 +272,7 @@ public class DragPlayer : MonoBehaviour
 	private void GetUp()
 	{
 		// Returns control from the ragdoll to the animation once the release delay has passed.
-		this.MJoin.puppetMaster.mappingWeight = 0f;
+		this.jointBroadcaster.puppetMaster.mappingWeight = 0f;
 		if (this.guideControl.IsGuide)
 		{
 			this.guideControl.EndDrag();

@@ -133,10 +133,10 @@ public class RepeatStateMachine : MonoBehaviour
         Delegate action;
         if (!delegateCache.TryGetValue(methodRoot, out action))
         {
-            MethodInfo methodStateUpdate = GetType().GetMethod(state.currentState.ToString() + "_" + methodRoot, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy);
-            if (methodStateUpdate != null)
+            MethodInfo method = GetType().GetMethod(state.currentState.ToString() + "_" + methodRoot, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy);
+            if (method != null)
             {
-                action = Delegate.CreateDelegate(typeof(T), this, methodStateUpdate);
+                action = Delegate.CreateDelegate(typeof(T), this, method);
             }
             else
             {
@@ -178,31 +178,31 @@ public class RepeatStateMachine : MonoBehaviour
         {
             AudioSouceSet.clip.GetData(m_dataForCalAvgVol, offset);
         }
-        float sum = 0;
+        float peak = 0;
         if (length > 100)
         {
             for (int i = 0; i < length; i++)
             {
-                if (sum < Mathf.Abs(m_dataForCalAvgVol[i]))
+                if (peak < Mathf.Abs(m_dataForCalAvgVol[i]))
                 {
-                    sum = Mathf.Abs(m_dataForCalAvgVol[i]);
+                    peak = Mathf.Abs(m_dataForCalAvgVol[i]);
                 }
             }
         }
         // The dragged value falls by 1 per second toward a lower peak and never goes below 0.
-        if (_AvgVol_Dragged > sum)
+        if (_AvgVol_Dragged > peak)
         {
             _AvgVol_Dragged -= Time.deltaTime;
         }
         else
         {
-            _AvgVol_Dragged = sum;
+            _AvgVol_Dragged = peak;
         }
         if (_AvgVol_Dragged < 0)
         {
             _AvgVol_Dragged = 0;
         }
-        _AvgVol = sum;
+        _AvgVol = peak;
         return _AvgVol;
     }
 
@@ -372,12 +372,12 @@ public class RepeatStateMachine : MonoBehaviour
     {
         AudioSouceSet.GetOutputData(m_dataForCalAvgVol, 0);
         // The peak of what is playing drags down at 1 per second, as CalAvgVol does for the mic.
-        float sum = 0;
+        float peak = 0;
         foreach (float sample in m_dataForCalAvgVol)
         {
-            sum = Mathf.Max(sum, Mathf.Abs(sample));
+            peak = Mathf.Max(peak, Mathf.Abs(sample));
         }
-        _AvgVol_Dragged = _AvgVol_Dragged > sum ? Mathf.Max(_AvgVol_Dragged - Time.deltaTime, 0) : sum;
+        _AvgVol_Dragged = _AvgVol_Dragged > peak ? Mathf.Max(_AvgVol_Dragged - Time.deltaTime, 0) : peak;
         _Had_Ply_Secs = AudioSouceSet.time;
         //动态获取当前说话的振幅值 实时系数
         _TalkValNormal = Mathf.Clamp01((_AvgVol_Dragged - _TalkMinBound) / (_TalkMaxBound - _TalkMinBound));

@@ -85,32 +85,32 @@ public class ReplacFurnitureReaction : Reaction
 				// Skin replaces material slot RenderIndex on every parent's SkinnedMeshRenderer.
 				if (this.currentFurnitureType == FurnitureType.Skin)
 				{
-					SkinnedMeshRenderer component = this.replacefurnitureparent[i].GetComponent<SkinnedMeshRenderer>();
-					Material[] materials = component.materials;
+					SkinnedMeshRenderer skinnedRenderer = this.replacefurnitureparent[i].GetComponent<SkinnedMeshRenderer>();
+					Material[] materials = skinnedRenderer.materials;
 					materials[this.RenderIndex] = (Resources.Load(furnitureMetialData.furniture_material, typeof(Material)) as Material);
-					component.materials = materials;
+					skinnedRenderer.materials = materials;
 				}
 				else if (this.currentFurnitureType == FurnitureType.Face || this.currentFurnitureType == FurnitureType.Foot)
 				{
-					SkinnedMeshRenderer component2 = this.replacefurnitureparent[0].GetComponent<SkinnedMeshRenderer>();
-					if (component2 == null)
+					SkinnedMeshRenderer skinnedRenderer = this.replacefurnitureparent[0].GetComponent<SkinnedMeshRenderer>();
+					if (skinnedRenderer == null)
 					{
 						// Objects without a SkinnedMeshRenderer get the whole material replaced,
 						// and a second parent is given the same material.
-						MeshRenderer component3 = this.replacefurnitureparent[0].GetComponent<MeshRenderer>();
+						MeshRenderer meshRenderer = this.replacefurnitureparent[0].GetComponent<MeshRenderer>();
 						Material material = (Resources.Load(furnitureMetialData.furniture_material, typeof(Material)) as Material);
-						component3.material = material;
+						meshRenderer.material = material;
 						if (this.replacefurnitureparent.Length > 1)
 						{
-							MeshRenderer component4 = this.replacefurnitureparent[1].GetComponent<MeshRenderer>();
-							component4.material = material;
+							MeshRenderer secondRenderer = this.replacefurnitureparent[1].GetComponent<MeshRenderer>();
+							secondRenderer.material = material;
 						}
 					}
 					else
 					{
-						Material[] materials2 = component2.materials;
-						materials2[this.RenderIndex] = (Resources.Load(furnitureMetialData.furniture_material, typeof(Material)) as Material);
-						component2.materials = materials2;
+						Material[] materials = skinnedRenderer.materials;
+						materials[this.RenderIndex] = (Resources.Load(furnitureMetialData.furniture_material, typeof(Material)) as Material);
+						skinnedRenderer.materials = materials;
 					}
 				}
 			}
@@ -121,16 +121,16 @@ public class ReplacFurnitureReaction : Reaction
 			// GetComponentsInChildren includes the parent itself first, so skipping index 0 keeps
 			// the parent and destroys every child, including nested ones.
 			Transform[] componentsInChildren = this.replacefurnitureparent[0].GetComponentsInChildren<Transform>();
-			int num = 0;
+			int index = 0;
 			foreach (Transform transform in componentsInChildren)
 			{
-				if (num >= 1)
+				if (index >= 1)
 				{
 					// Destroy is deferred to the end of the frame, so the old and new objects
 					// exist together until then.
 					UnityEngine.Object.Destroy(transform.gameObject);
 				}
-				num++;
+				index++;
 			}
 			// Instantiate throws if the Resources path does not load a GameObject.
 			GameObject gameObject = (UnityEngine.Object.Instantiate(Resources.Load(furnitureGameObjectData.furniture_gameobj, typeof(GameObject))) as GameObject);

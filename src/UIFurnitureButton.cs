@@ -20,17 +20,16 @@ public class UIFurnitureButton : MonoBehaviour
 		// Collects siblings, including this button, from the shared parent; buttons added later
 		// are not in the list.
 		this.uifurniturebutton = base.transform.parent.GetComponentsInChildren<UIFurnitureButton>();
-		UIFurnitureButton[] array = this.uifurniturebutton;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < this.uifurniturebutton.Length; i++)
 		{
-			UIFurnitureButton uIFurnitureButton = array[i];
+			UIFurnitureButton button = this.uifurniturebutton[i];
 			// Every button starts unselected with its animation off, so no tab appears active
 			// until one is clicked.
-			uIFurnitureButton.GetComponent<UIButton>().normalSprite = "ButtonDown";
-			Animator component = uIFurnitureButton.GetComponent<Animator>();
-			if (component != null)
+			button.GetComponent<UIButton>().normalSprite = "ButtonDown";
+			Animator animator = button.GetComponent<Animator>();
+			if (animator != null)
 			{
-				component.enabled = false;
+				animator.enabled = false;
 			}
 		}
 	}
@@ -44,26 +43,25 @@ public class UIFurnitureButton : MonoBehaviour
 		{
 			this.replacefurniture.React();
 		}
-		UIFurnitureButton[] array = this.uifurniturebutton;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < this.uifurniturebutton.Length; i++)
 		{
-			UIFurnitureButton uIFurnitureButton = array[i];
-			if (uIFurnitureButton == this)
+			UIFurnitureButton button = this.uifurniturebutton[i];
+			if (button == this)
 			{
-				uIFurnitureButton.GetComponent<UIButton>().normalSprite = "ButtonDownSelect";
-				Animator component = uIFurnitureButton.GetComponent<Animator>();
-				if (component != null)
+				button.GetComponent<UIButton>().normalSprite = "ButtonDownSelect";
+				Animator animator = button.GetComponent<Animator>();
+				if (animator != null)
 				{
-					component.enabled = true;
+					animator.enabled = true;
 				}
 			}
 			else
 			{
-				uIFurnitureButton.GetComponent<UIButton>().normalSprite = "ButtonDown";
-				Animator component2 = uIFurnitureButton.GetComponent<Animator>();
-				if (component2 != null)
+				button.GetComponent<UIButton>().normalSprite = "ButtonDown";
+				Animator animator = button.GetComponent<Animator>();
+				if (animator != null)
 				{
-					component2.enabled = false;
+					animator.enabled = false;
 				}
 			}
 		}

@@ -91,19 +91,19 @@ public class UIFurnitureInfo : MonoBehaviour
 		}
 		this.replacefurniture = _replacefurniture;
 		this.current_tag = 0;
-		int num = 0;
+		int count = 0;
 		// Outdoor slots browse only the first half of furnituredatas; with 7 items only indexes 0
 		// to 2 are reachable.
 		if (this.replacefurniture.is_outdoor)
 		{
-			num = this.replacefurniture.furnituredatas.Length / 2;
+			count = this.replacefurniture.furnituredatas.Length / 2;
 		}
 		else
 		{
-			num = this.replacefurniture.furnituredatas.Length;
+			count = this.replacefurniture.furnituredatas.Length;
 		}
 		// Starts on the selected item, or on 0 if none in range is selected.
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 		{
 			if (this.replacefurniture.furnituredatas[i].furniture_is_slelect)
 			{

@@ -63,8 +63,8 @@ public class UIGames : MonoBehaviour {
 		
 		// Random.Range with int bounds excludes the upper bound, so this is 0 or 1, choosing which
 		// ad type is tried first.
-		int GotoScene=Random.Range(0,2);
-		if(GotoScene==0)
+		int AdsIndex=Random.Range(0,2);
+		if(AdsIndex==0)
 		{
 			if(Singleton<MobileAdsManager>.Instance.isVideoAdReady2())
 			{

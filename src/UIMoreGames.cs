@@ -12,7 +12,7 @@ public class UIMoreGames : MonoBehaviour {
 	public GameObject CloseButton;
 	
 	private int CurrentIndex=0;
-	private int CurrentIndex2=0;
+	private int ShownIndex=0;
 	private int FirstIndex=0;
 	
 	private string[] GameLink={"com.friends.catbubble","com.forestfruit.crush","talking.myasia.girl"};
@@ -45,7 +45,7 @@ public class UIMoreGames : MonoBehaviour {
 			MorePanel[CurrentIndex].SetActive(true);
 			// The panel's app is remembered separately because CurrentIndex advances below, and
 			// ClickDownLoad must open the shown app.
-			CurrentIndex2=CurrentIndex;
+			ShownIndex=CurrentIndex;
 			ClickButton.SetActive(true);
 			CloseButton.SetActive(true);
 			PlayerPrefsKey.IsShowNativeMore=true;
@@ -66,7 +66,7 @@ public class UIMoreGames : MonoBehaviour {
 	
 	public void ClickDownLoad()
 	{
-		Application.OpenURL("market://details?id="+GameLink[CurrentIndex2]);
+		Application.OpenURL("market://details?id="+GameLink[ShownIndex]);
 	}
 	
 	public void CloseMore()

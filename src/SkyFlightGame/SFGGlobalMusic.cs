@@ -21,14 +21,14 @@ namespace SkyFlightGame
 		/// </summary>
 		void Awake() {
 			// Find all objects tagged as music
-			GameObject[] visas = GameObject.FindGameObjectsWithTag(musicTag);
+			GameObject[] musicObjects = GameObject.FindGameObjectsWithTag(musicTag);
 			
 			// Look for too many tagged items
-			if(visas.Length > 1) {
+			if(musicObjects.Length > 1) {
 				// Now look at tagged name
-				foreach(GameObject visa in visas) {
-					// Look at the visa for the SFGGlobalMusic script 
-					if(visa.GetComponent<SFGGlobalMusic>() && visa.GetComponent<SFGGlobalMusic>().instanceTime <= 0.0f)
+				foreach(GameObject musicObject in musicObjects) {
+					// Look at the music object for the SFGGlobalMusic script 
+					if(musicObject.GetComponent<SFGGlobalMusic>() && musicObject.GetComponent<SFGGlobalMusic>().instanceTime <= 0.0f)
 						Destroy(this.gameObject);
 				}
 			}
