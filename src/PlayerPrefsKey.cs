@@ -27,8 +27,7 @@ public class PlayerPrefsKey : MonoBehaviour
     {
         get
         {
-            Vector3 postion = Input.mousePosition;
-            GameObject hitCollider = UICamera.Raycast(postion) ? UICamera.lastHit.collider.gameObject : null;
+            GameObject hitCollider = UICamera.Raycast(Input.mousePosition) ? UICamera.lastHit.collider.gameObject : null;
             if (hitCollider != null)
             {
                 return true;
