@@ -12,7 +12,7 @@ public class PlayerAniController : MonoBehaviour
 	/// <summary>
 	/// The int carries a code whose meaning depends on which event raised it.
 	/// </summary>
-	public delegate void EventHandler(object sender, int name);
+	public delegate void EventHandler(object sender, int code);
 
 	#endregion
 
